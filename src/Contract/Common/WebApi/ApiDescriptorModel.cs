@@ -1,0 +1,3 @@
+namespace SCM.Contract.Common.WebApi
+{
+}
