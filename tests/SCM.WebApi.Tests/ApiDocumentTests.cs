@@ -44,6 +44,7 @@ namespace SCM.WebApi.Tests
             Assert.Equal("POST", save.Method);
             Assert.Equal("保存订单", save.Description);
             Assert.Equal("查找订单", controller.Descriptors.Single(m => m.ActionName == "Find").Description);
+            Assert.Equal("订单列表", controller.Descriptors.Single(m => m.ActionName == "List").Description);
         }
 
         [Fact]

@@ -14,6 +14,8 @@ namespace SCM.WebApi.Tests
             ObjProperties Find(string name) => properties.Single(m => m.Name == name);
 
             Assert.DoesNotContain(properties, m => m.Name == "Secret" || m.Name == "Quantity");
+            Assert.Equal(12, Find("Code").Length);
+            Assert.True(Find("Code").Rrequired);
             Assert.Equal("number", Find("qty").TypeName);
             Assert.Equal("integer", Find("State").TypeName);
             Assert.Equal("integer", Find("PreviousState").TypeName);

@@ -501,7 +501,9 @@ namespace SCM.WebApi.Core
                             {
                                 Name = name,
                                 TypeName = DefaultGenerators[property.PropertyType],
-                                Description = dscrib
+                                Description = dscrib,
+                                Length = len,
+                                Rrequired = rrequired
                             });
                         }
                         else

@@ -123,8 +123,9 @@ namespace SCM.WebApi.Core
         /// <returns>方法Key</returns>
         private static string GetXmlCommentKey(this MethodInfo method)
         {
+            ParameterInfo[] parameters = method.GetParameters();
             return $"M:{GetTypeQualifiedFormatKey(method.DeclaringType)}.{method.Name}" +
-                   $"({string.Join(",", method.GetParameters().Select(p => p.ParameterType.IsGenericParameter ? $"`{p.ParameterType.GenericParameterPosition}" : GetTypeQualifiedFormatKey(p.ParameterType, true)))})";
+                   (parameters.Length == 0 ? string.Empty : $"({string.Join(",", parameters.Select(p => p.ParameterType.IsGenericParameter ? $"`{p.ParameterType.GenericParameterPosition}" : GetTypeQualifiedFormatKey(p.ParameterType, true)))})");
         }
 
         /// <summary>
