@@ -79,6 +79,17 @@ namespace SCM.WebApi.Tests
     }
 
     /// <summary>
+    /// 订单分类
+    /// </summary>
+    public class OrderCategory
+    {
+        /// <summary>
+        /// 上级分类
+        /// </summary>
+        public OrderCategory Parent { get; set; }
+    }
+
+    /// <summary>
     /// 基础接口
     /// </summary>
     public abstract class TmsBaseApiController : ControllerBase

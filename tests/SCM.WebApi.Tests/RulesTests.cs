@@ -41,6 +41,11 @@ namespace SCM.WebApi.Tests
             Assert.Equal("Enum", Assert.Single(document.GenerateObject(typeof(OrderState))).TypeName);
             Assert.Equal("Item", Assert.Single(document.GenerateObject(typeof(List<OrderLine>))).Name);
             Assert.Equal("Item", Assert.Single(document.GenerateObject(typeof(OrderLine[]))).Name);
+            Assert.True(document.GenerateDocument(typeof(int)).IsSample);
+            Assert.Equal(8, document.GenerateDocument(typeof(Order)).Properties.Count);
+            ObjProperties parent = Assert.Single(document.GenerateObject(typeof(OrderCategory)));
+            Assert.Equal("object", parent.TypeName);
+            Assert.Empty(parent.Properties);
         }
     }
 

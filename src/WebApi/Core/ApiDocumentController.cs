@@ -238,14 +238,11 @@ namespace SCM.WebApi.Core
                     if (controllerInfo.Descriptors.Any(m => m.ActionName == controllerAction.ActionName) == false)
                     {
                         ApiDescriptorModel apiInfo = new ApiDescriptorModel();
-                        if (apiDescription.HttpMethod != null)
-                        {
-                            apiInfo.Method = apiDescription.HttpMethod ?? "POST";
-                            apiInfo.ActionName = controllerAction.ActionName;
-                            apiInfo.ControllerName = controllerAction.ControllerName;
-                            apiInfo.Description = controllerAction.MethodInfo.GetXmlCommentDescribe("summary");
-                            controllerInfo.Descriptors.Add(apiInfo);
-                        }
+                        apiInfo.Method = apiDescription.HttpMethod ?? "POST";
+                        apiInfo.ActionName = controllerAction.ActionName;
+                        apiInfo.ControllerName = controllerAction.ControllerName;
+                        apiInfo.Description = controllerAction.MethodInfo.GetXmlCommentDescribe("summary");
+                        controllerInfo.Descriptors.Add(apiInfo);
                     }
                 }
             }

@@ -253,7 +253,7 @@ namespace SCM.WebApi.Core
             List<ObjProperties> result = this.GenerateObject(type);
             if (result.Any())
             {
-                return result.First();
+                return result.First().IsSample ? result.First() : this.GenerateObject(new ObjProperties(), type);
             }
             else
             {
@@ -467,9 +467,18 @@ namespace SCM.WebApi.Core
             return GenerateObject(type);
         }
 
+        /// <summary>
+        /// 正在展开的类型（自引用或循环引用的类型不再展开）
+        /// </summary>
+        private readonly HashSet<Type> expandingTypes = new HashSet<Type>();
+
         private List<ObjProperties> GenerateComplexObject(Type type)
         {
             List<ObjProperties> properties = new List<ObjProperties>();
+            if (expandingTypes.Add(type) == false)
+            {
+                return properties;
+            }
             PropertyInfo[] propertyInfo = type.GetProperties(BindingFlags.Public | BindingFlags.Instance);
             foreach (PropertyInfo property in propertyInfo)
             {
@@ -524,6 +533,7 @@ namespace SCM.WebApi.Core
                 {
                 }
             }
+            expandingTypes.Remove(type);
             return properties;
         }
 

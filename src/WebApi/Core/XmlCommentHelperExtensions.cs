@@ -124,8 +124,8 @@ namespace SCM.WebApi.Core
         private static string GetXmlCommentKey(this MethodInfo method)
         {
             ParameterInfo[] parameters = method.GetParameters();
-            return $"M:{GetTypeQualifiedFormatKey(method.DeclaringType)}.{method.Name}" +
-                   (parameters.Length == 0 ? string.Empty : $"({string.Join(",", parameters.Select(p => p.ParameterType.IsGenericParameter ? $"`{p.ParameterType.GenericParameterPosition}" : GetTypeQualifiedFormatKey(p.ParameterType, true)))})");
+            return $"M:{GetTypeQualifiedFormatKey(method.DeclaringType)}.{method.Name}{(method.IsGenericMethod ? $"``{method.GetGenericArguments().Length}" : string.Empty)}" +
+                   (parameters.Length == 0 ? string.Empty : $"({string.Join(",", parameters.Select(p => p.ParameterType.IsGenericParameter ? $"{(p.ParameterType.DeclaringMethod != null ? "``" : "`")}{p.ParameterType.GenericParameterPosition}" : GetTypeQualifiedFormatKey(p.ParameterType, true)))})");
         }
 
         /// <summary>
@@ -204,6 +204,11 @@ namespace SCM.WebApi.Core
             {
                 return GetTypeQualifiedFormatKey(type.GetElementType(), expandGenericArgs) + "[]";
             }
+            //如果为ref/out参数类型则获得元素的类型+@
+            if (type.IsByRef)
+            {
+                return GetTypeQualifiedFormatKey(type.GetElementType(), expandGenericArgs) + "@";
+            }
             var sb = new StringBuilder();
             // 获取命名空间
             if (!string.IsNullOrEmpty(type.Namespace))
@@ -218,7 +223,7 @@ namespace SCM.WebApi.Core
             {
                 var props = type.Name.Split('`').First();
                 sb.Append(props);
-                var args = type.GetGenericArguments().Select(t => t.IsGenericParameter ? $"`{t.GenericParameterPosition}" : GetTypeQualifiedFormatKey(t, true));
+                var args = type.GetGenericArguments().Select(t => t.IsGenericParameter ? $"{(t.DeclaringMethod != null ? "``" : "`")}{t.GenericParameterPosition}" : GetTypeQualifiedFormatKey(t, true));
                 sb.Append("{" + string.Join(",", args) + "}");
             }
             else
@@ -253,8 +258,16 @@ namespace SCM.WebApi.Core
             // 迭代XML文档
             foreach (var file in files)
             {
-                // 获得XML文档对象
-                var xmlDocument = XDocument.Load(file);
+                // 获得XML文档对象（格式不正确的XML文件跳过）
+                XDocument xmlDocument;
+                try
+                {
+                    xmlDocument = XDocument.Load(file);
+                }
+                catch (System.Xml.XmlException)
+                {
+                    continue;
+                }
                 // 获得XML文档对象的assembly节点的Name=Value
                 var name = xmlDocument.Element("doc")?.Element("assembly")?.Element("name")?.Value;
                 // 将Name和XML文档加入存储空间

@@ -2,6 +2,7 @@
 using AutoFixture;
 using AutoFixture.Kernel;
 using System;
+using System.Linq;
 
 namespace Quantum.FrameWorkCore.WebApi
 {
@@ -19,7 +20,11 @@ namespace Quantum.FrameWorkCore.WebApi
         {
             try
             {
-                object result = new SpecimenContext(new Fixture()).Resolve(type);
+                // 自引用或循环引用的属性留空，而不是整个示例失败
+                Fixture fixture = new Fixture();
+                fixture.Behaviors.Remove(fixture.Behaviors.OfType<ThrowingRecursionBehavior>().Single());
+                fixture.Behaviors.Add(new OmitOnRecursionBehavior());
+                object result = new SpecimenContext(fixture).Resolve(type);
                 return result is NoSpecimen ? null : result;
             }
             catch (ObjectCreationException)
