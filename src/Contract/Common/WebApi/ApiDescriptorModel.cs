@@ -1,3 +1,0 @@
-namespace SCM.Contract.Common.WebApi
-{
-}
