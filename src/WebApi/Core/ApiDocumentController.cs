@@ -102,38 +102,38 @@ namespace SCM.WebApi.Core
                                 List<ResponseTypeFormat> responseFormatList = new List<ResponseTypeFormat>();
                                 //返回格式
                                 Type returnType = typeof(ResponseModel<>);
-                                object returnTask = null;
+                                object returnObject = null;
                                 if (modeldata != null && modeldata.ModelType != null)
                                 {
                                     Type modelType = modeldata.ModelType;
-                                    returnTask = new ObjectGenerator().GenerateObject(modelType);
+                                    returnObject = new ObjectGenerator().GenerateObject(modelType);
                                     if (ObjectGenerator.SimpleTypeObjectGenerator.CanGenerateObject(modelType))
                                     {
                                         responseFormatList.Add(new ResponseTypeFormat()
                                         {
                                             MediaType = "text",
-                                            Content = returnTask.ToString()
+                                            Content = returnObject.ToString()
                                         });
                                     }
                                     else
                                     {
-                                        returnTask = Activator.CreateInstance(returnType.MakeGenericType(modelType), returnTask);
+                                        returnObject = Activator.CreateInstance(returnType.MakeGenericType(modelType), returnObject);
                                         responseFormatList.Add(new ResponseTypeFormat()
                                         {
                                             MediaType = "json",
-                                            Content = System.Text.Json.JsonSerializer.Serialize(returnTask),
-                                            Properties = document.GenerateObject(returnTask.GetType())
+                                            Content = System.Text.Json.JsonSerializer.Serialize(returnObject),
+                                            Properties = document.GenerateObject(returnObject.GetType())
                                         });
                                     }
                                 }
                                 else
                                 {
-                                    returnTask = new ResponseModel<object>(null);
+                                    returnObject = new ResponseModel<object>(null);
                                     responseFormatList.Add(new ResponseTypeFormat()
                                     {
                                         MediaType = "json",
-                                        Content = System.Text.Json.JsonSerializer.Serialize(returnTask),
-                                        Properties = document.GenerateObject(returnTask.GetType())
+                                        Content = System.Text.Json.JsonSerializer.Serialize(returnObject),
+                                        Properties = document.GenerateObject(returnObject.GetType())
                                     });
                                 }
                                 apiInfo.Responses = responseFormatList;
@@ -148,13 +148,13 @@ namespace SCM.WebApi.Core
                                     {
                                         List<ResponseTypeFormat> responseFormatList = new List<ResponseTypeFormat>();
                                         //返回格式
-                                        object returnTask = new ObjectGenerator().GenerateObject(returnType);
+                                        object returnObject = new ObjectGenerator().GenerateObject(returnType);
                                         if (ObjectGenerator.SimpleTypeObjectGenerator.CanGenerateObject(returnType))
                                         {
                                             responseFormatList.Add(new ResponseTypeFormat()
                                             {
                                                 MediaType = "text",
-                                                Content = returnTask.ToString()
+                                                Content = returnObject.ToString()
                                             });
                                         }
                                         else
@@ -162,8 +162,8 @@ namespace SCM.WebApi.Core
                                             responseFormatList.Add(new ResponseTypeFormat()
                                             {
                                                 MediaType = "json",
-                                                Content = System.Text.Json.JsonSerializer.Serialize(returnTask),
-                                                Properties = document.GenerateObject(returnTask.GetType())
+                                                Content = System.Text.Json.JsonSerializer.Serialize(returnObject),
+                                                Properties = document.GenerateObject(returnObject.GetType())
                                             });
                                         }
                                         apiInfo.Responses = responseFormatList;

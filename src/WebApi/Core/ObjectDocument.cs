@@ -182,15 +182,15 @@ namespace SCM.WebApi.Core
             if (type.IsGenericType)
             {
                 objProperties.TypeName = "object[]";
-                var gylist = GenerateGenericType(type);
-                if (gylist.Any(m => m.TypeName == "Enum"))
+                var genericProperties = GenerateGenericType(type);
+                if (genericProperties.Any(m => m.TypeName == "Enum"))
                 {
                     objProperties.TypeName = "integer";
                     objProperties.Properties = new List<ObjProperties>();
                 }
                 else
                 {
-                    objProperties.Properties = gylist;
+                    objProperties.Properties = genericProperties;
                 }
 
                 return objProperties;
@@ -495,10 +495,10 @@ namespace SCM.WebApi.Core
                             name = attObj.Name;
                         }
 
-                        string dscrib = property.GetXmlCommentDescribe();
-                        if (dscrib == property.Name)
+                        string describe = property.GetXmlCommentDescribe();
+                        if (describe == property.Name)
                         {
-                            dscrib = dscrib.R();
+                            describe = describe.R();
                         }
 
                         var rattr = ReflectionTool.GetCustomAttributeEx<RequiredAttribute>(property);
@@ -510,7 +510,7 @@ namespace SCM.WebApi.Core
                             {
                                 Name = name,
                                 TypeName = DefaultGenerators[property.PropertyType],
-                                Description = dscrib,
+                                Description = describe,
                                 Length = len,
                                 Rrequired = rrequired
                             });
@@ -520,7 +520,7 @@ namespace SCM.WebApi.Core
                             ObjProperties obj = new ObjProperties()
                             {
                                 Name = name,
-                                Description = dscrib,
+                                Description = describe,
                                 Length = len,
                                 Rrequired = rrequired
                             };

@@ -221,8 +221,8 @@ namespace SCM.WebApi.Core
             }
             if (type.IsConstructedGenericType && expandGenericArgs)
             {
-                var props = type.Name.Split('`').First();
-                sb.Append(props);
+                var typeName = type.Name.Split('`').First();
+                sb.Append(typeName);
                 var args = type.GetGenericArguments().Select(t => t.IsGenericParameter ? $"{(t.DeclaringMethod != null ? "``" : "`")}{t.GenericParameterPosition}" : GetTypeQualifiedFormatKey(t, true));
                 sb.Append("{" + string.Join(",", args) + "}");
             }
