@@ -92,7 +92,7 @@ namespace SCM.WebApi.Core
                         //ApiDescription 没有值的时候，添加默认值（void类型）
                         var defaultResponseTypes = new ApiResponseType()
                         {
-                            StatusCode = 200
+                            StatusCode = Microsoft.AspNetCore.Http.StatusCodes.Status200OK
                         };
                         foreach (var apitype in supportedResponseTypes.DefaultIfEmpty(defaultResponseTypes))
                         {

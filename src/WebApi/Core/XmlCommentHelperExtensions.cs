@@ -177,7 +177,7 @@ namespace SCM.WebApi.Core
                 {
                     member = nodeName.ToLower() switch
                     {
-                        "summary" or "returns" => member.Element($"{nodeName.ToLower()}"),
+                        "summary" or "returns" => member.Element(nodeName.ToLower()),
                         _ => member.Elements("param")?.FirstOrDefault(ele => ele.Attribute("name")?.Value == nodeName)
                     };
                     string value = member?.Value;
